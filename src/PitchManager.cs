@@ -1,0 +1,19 @@
+using UnityEngine;
+using Assets.Code.Script.Bean.Ball;
+using Assets.Code.Script.Bean.PowerUp;
+
+/// <summary>
+/// Holds no behaviour; Start and Update are empty.
+/// </summary>
+public class PitchManager : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+}
