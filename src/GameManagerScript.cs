@@ -2,8 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
 using Amazon.SimpleNotificationService.Model;
-using Assets.Code.Script.Bean.Ball;
-using Assets.Code.Script.Bean.PowerUp;
+using static Assets.Code.Script.Bean.PowerUp;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
-using Assets.Code.Script.Bean.Ball;
-using Assets.Code.Script.Bean.PowerUp;
+using static Assets.Code.Script.Bean.PowerUp;
 
 /// <summary>
 /// Holds no behaviour; Start and Update are empty.

@@ -9,7 +9,7 @@ using UnityEngine.SceneManagement;
 
 public class ServerCommunicator : MonoBehaviour {
 
-    string baseURL = "http://203.0.113.10/sport-basketball/";
+    public string baseURL = "http://203.0.113.10/sport-basketball/";
 
     string finalURL = string.Empty;
 
@@ -328,6 +328,7 @@ public class ServerCommunicator : MonoBehaviour {
                     ReadGame(www.text);
                     break;
 
+                case ServerResponse.VIDEO:
                 case ServerResponse.CATCH_CHEST:
                     ReadCatchChest(www.text);
                     break;
@@ -538,4 +539,164 @@ public class Constants
 {
     public static int ERROR_LOGIN = 1;
     public static int ERROR_VERSION = 2;
+}
+
+[System.Serializable]
+public class Item
+{
+    public int id;
+    public string name;
+    public float value;
+    public int typeID;
+    public string title;
+    public string description;
+    public int quantity;
+    public bool defaultItem;
+    public string image;
+    public string storeID;
+}
+
+public enum ItemType
+{
+    POWERUP = 3,
+    BALL,
+    SHIRT,
+    SCENARIO,
+    ADS = 8
+}
+
+public class Player
+{
+    public int id;
+    public string name;
+    public Error error;
+    public Inventary inventary;
+    public Score score;
+    public int coins;
+    public List<Tag> tags = new List<Tag>();
+    public Offer storeOffer;
+    public string pictureURL;
+    public string fbAccessToken;
+    public int vcInfo;
+    public int energyCount;
+    public int energyDelayTime;
+    public int energyTime;
+}
+
+public class Error
+{
+    public int id;
+    public int value;
+    public string message;
+}
+
+public class Score
+{
+    public int dailyScore;
+    public string day;
+    public int position;
+    public int rankingScore;
+    public int score;
+    public int timeConverter;
+    public int converter;
+    public float rankingTime;
+}
+
+public class Game
+{
+    public int coinsWon;
+    public int score;
+    public bool finalScore;
+    public int convertedScore;
+    public int correctThrowsCount;
+    public int gameTime;
+    public int currentGameTime;
+}
+
+public class Ranking
+{
+    public string time;
+    public List<Player> players;
+}
+
+public class Prize
+{
+    public string name;
+    public string description;
+    public string positionInfo;
+}
+
+public class Offer
+{
+    public string description;
+    public int discount;
+    public int totalPrice;
+    public int discountPrice;
+    public List<Item> items;
+}
+
+public class Tag
+{
+    public int id;
+    public bool activated;
+}
+
+// The server's tag ids are these values.
+public enum TagsNewType
+{
+    HOME_NEW_LOJA,
+    LOJA_POWERUP_NEW_POWER,
+    LOJA_ITEM_NEW_ITEM,
+    LOJA_MOEDA_NEW_MOEDA
+}
+
+[System.Serializable]
+public class ItemMaterial
+{
+    public int id;
+    public Material material;
+}
+
+[System.Serializable]
+public class Scenario
+{
+    public ScenarioType type;
+}
+
+// The values are the scenario item ids.
+public enum ScenarioType
+{
+    PRAIA = 38,
+    QUADRA = 40
+}
+
+public enum ServerResponse
+{
+    AUTH,
+    VIDEO,
+    CREATE_GAME,
+    RANKING,
+    PRIZES,
+    HISTORIC,
+    PLAYER_INFO,
+    SHOOT,
+    BUY,
+    STORE_ITEMS,
+    GAME_INFO,
+    CATCH_CHEST
+}
+
+public enum SoundType
+{
+    MUSIC,
+    EFFECTS,
+    BUTTONS
+}
+
+// The store's tabs.
+public class ItemUI
+{
+    public const int POWER_UPS = 0;
+    public const int ITEMS = 1;
+    public const int COINS = 2;
 }

@@ -1,3 +1,4 @@
+using Assets.Code.Script.Bean;
 using System.Collections.Generic;
 using UnityEngine;
 
