@@ -201,9 +201,7 @@ public class GameOverCanvasManager : MonoBehaviour
         else
         {
             currentCoins = totalCoins;
-            // Unlike the ticks, this final text has no "n0" format, so fractional or grouped
-            // output can differ from what was shown during the count.
-            coins.text = currentCoins.ToString();
+            coins.text = currentCoins.ToString("n0");
         }
 
     }

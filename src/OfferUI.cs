@@ -32,6 +32,8 @@ public class OfferUI : MonoBehaviour {
 	}
 
 	public void LoadOfferItems() {
+		// Ends a chain of items still appearing, so the new one starts alone.
+		CancelInvoke("LoadItems");
 		foreach(GameObject go in currentItems) {
 			Destroy(go);
 		}
@@ -51,8 +53,6 @@ public class OfferUI : MonoBehaviour {
 
 		offerBtnHider.SetActive((PlayerManager.Instance.player.coins < offer.discountPrice));
 
-		// A new call before the chain finishes adds a second LoadItems chain; currentQuantity is
-		// shared, so items can repeat or be skipped.
 		Invoke("LoadItems" , 0.5f);
 	}
 

@@ -236,11 +236,10 @@ public class PowerUpManager : MonoBehaviour {
         changeAroSize = true;
     }
 
-    /// Power que paralisa o timer por 5 segundos APÓS a bola é arremessada
+    /// Power que paralisa o timer por SecondsToStopTimerFor segundos APÓS a bola é arremessada
     private void StopTimer() {
         GameManagerScript.Instance.StopTimer();
-        // Restart is hard-coded to 5 s, not SecondsToStopTimerFor.
-        Invoke("RestartTimer", 5f);
+        Invoke("RestartTimer", SecondsToStopTimerFor);
     }
 
     public void RestartTimer() {

@@ -48,15 +48,14 @@ public class PrizeManager : MonoBehaviour
             return;
         }
 
-        // Adds up frame time and ticks once a second. Any extra time is dropped, so the countdown
-        // runs slightly slow.
+        // Adds up frame time and ticks once a second; the time past the second is carried over.
         timeToAdd += Time.deltaTime;
 
         if(timeToAdd < 1)
         {
             return;
         }
-        timeToAdd = 0;
+        timeToAdd -= 1;
 
         currentPrizeTime -= 1;
         prizeTimeHome.text = StringUtil.ConvertToTimeRemovingDHMS((currentPrizeTime));
@@ -95,14 +94,14 @@ public class PrizeManager : MonoBehaviour
             // Check if size of response prizes is more than local prizes
             if (i >= prizesUIs.Count)
             {
-                // Extra prizes clone the last UI entry. The clones are not added to prizesUIs, so
-                // a later call clones again instead of reusing them. Needs at least one prefab in
-                // the list.
+                // Extra prizes clone the last UI entry and keep the clone in prizesUIs, so a later
+                // call reuses it. Needs at least one prefab in the list.
                 PrizeUI newPrize = (PrizeUI)Instantiate(prizesUIs[prizesUIs.Count - 1], Vector3.zero, Quaternion.identity);
                 newPrize.transform.SetParent(prizeHolder.transform);
                 newPrize.transform.localPosition = Vector3.zero;
                 newPrize.transform.localScale = Vector3.one;
                 newPrize.SetPrize(prizes[i].name, prizes[i].description, prizes[i].positionInfo);
+                prizesUIs.Add(newPrize);
             }
             else
             {

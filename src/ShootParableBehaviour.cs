@@ -73,7 +73,7 @@ public class ShootParableBehaviour : MonoBehaviour {
     private void InverseShoot() {
         var validInput = false;
         // Uma das maneiras de verificar se o mouse tá sendo segurado por um pc ou celular
-        if (throwingVelocity != Vector3.zero || Input.GetKeyDown(KeyCode.Mouse0)) {
+        if (isPressed || Input.GetKeyDown(KeyCode.Mouse0)) {
             // The button counts as held only after a press this frame or while a throw is already
             // being measured.
             validInput = Input.GetKey(KeyCode.Mouse0);
@@ -92,9 +92,7 @@ public class ShootParableBehaviour : MonoBehaviour {
 
         if (validInput && isPressed) {
             var moviment = GameManagerScript.Instance.ScreenCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 1));
-            // The start position is scaled differently from the current one (y not multiplied, z
-            // multiplied), so both components carry an offset from the pure drag.
-            var newVelocity = new Vector3(moviment.x / propEixoX, moviment.y * propAlturaAlcance, moviment.y) - new Vector3(initialClickPos.x / propEixoX, initialClickPos.y, initialClickPos.y * propAlturaAlcance);
+            var newVelocity = new Vector3(moviment.x / propEixoX, moviment.y * propAlturaAlcance, moviment.y) - new Vector3(initialClickPos.x / propEixoX, initialClickPos.y * propAlturaAlcance, initialClickPos.z);
 
             // Shoots early when the drag drops more than 0.25 below its last value or is held past
             // HoldingTime, but only if the player is still at the position where the drag began.

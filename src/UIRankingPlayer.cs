@@ -54,9 +54,8 @@ public class UIRankingPlayer : MonoBehaviour {
 			score.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal,105);
 		}
 		else {
-			// Operator precedence makes this 95 + 30*len - 1; for "1,234" (5 chars) the width is
-			// 244.
-			score.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal,95 + (30 * score.text.Length - 1));
+			// Each character past the first adds 30; for "1,234" (5 chars) the width is 215.
+			score.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal,95 + 30 * (score.text.Length - 1));
 		}
 
 		if(firstToThird) {
