@@ -3,6 +3,7 @@
 // line, from standard input:
 //   Component.Method [arguments]  what a button tap calls, on the first active component of that type
 //   drag x1 y1 x2 y2 seconds      a touch drag, in screen pixels
+//   tap <button name>             a tap on the first active button of that name
 //   key LeftArrow|RightArrow      a key press
 //   tilt x                        the device's tilt
 //   wait seconds                  lets the game run
@@ -69,6 +70,13 @@ public static class Program
             case "quit": return false;
             case "wait": EngineLoop.Run(Number(words[1])); break;
             case "screen": foreach (GameObject root in EngineLoop.RootObjects()) Show(root.transform); break;
+            case "tap":
+                string name = line.Substring(4).Trim();
+                Button button = UnityEngine.Object.FindObjectsOfType(typeof(Button)).Cast<Button>().FirstOrDefault(b => b.name == name);
+                if (button == null || !button.interactable) Console.WriteLine("no button to tap: " + name);
+                else button.onClick.Invoke();
+                EngineLoop.Frame();
+                break;
             case "tilt": Input.acceleration = new Vector3(Number(words[1]), 0, 0); break;
             case "key":
                 var key = Enum.Parse<KeyCode>(words[1]);

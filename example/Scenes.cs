@@ -64,19 +64,21 @@ public static partial class Scenes
         intro.AddComponent<RenrovikIntro>();
     }
 
+    static FBLogin facebook;
+
     static void Start()
     {
         if (ServerCommunicator.Instance == null) Managers();
         GameObject login = Obj("Login");
-        var fb = login.AddComponent<FBLogin>();
-        login.AddComponent<UIStartManager>().fbBtn = Btn("Entrar com Facebook", login, fb.LoginFB);
+        login.AddComponent<UIStartManager>().fbBtn = Btn("Entrar com Facebook", login, facebook.LoginFB);
     }
 
-    // Kept across scenes.
+    // Kept across scenes: the login goes on into the home, for its logout and login from the map.
     static void Managers()
     {
         GameObject managers = Obj("Managers");
         Object.DontDestroyOnLoad(managers);
+        facebook = managers.AddComponent<FBLogin>();
         var server = managers.AddComponent<ServerCommunicator>();
         server.baseURL = serverURL;
         managers.AddComponent<PlayerManager>();

@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine.Events;
 
@@ -72,7 +73,8 @@ namespace UnityEngine
         }
 
         // The live components of a type on active objects, oldest first.
-        public static Object[] FindObjectsOfType(Type type) => EngineLoop.behaviours.FindAll(b => type.IsInstanceOfType(b) && !b.destroyed && b.gameObject.activeInHierarchy).ToArray();
+        public static Object[] FindObjectsOfType(Type type) =>
+            EngineLoop.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
 
         public static void DontDestroyOnLoad(Object target)
         {
