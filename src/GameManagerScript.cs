@@ -143,11 +143,11 @@ public class GameManagerScript : MonoBehaviour
 
         player.SetThrowingPosition(throwingPosition[index].position);
 
+        player.GetComponent<ShootParableBehaviour>().LoadWind();
+
         visualClueObj.setPowerLimit(getPerfectPowerOfCurrentPosition().y);
 
         BallPolling.Instance.ResetCarrinho();
-
-        player.GetComponent<ShootParableBehaviour>().LoadWind();
     }
 
     public void IncreaseScore(BallBehaviour ball)

@@ -11,6 +11,7 @@ using Xunit;
 // One launch of the game through the start, with the game server stand-in on a free port.
 public sealed class Launch : IDisposable
 {
+    public const string Good = "drag 500 200 500 500 0.3", Weak = "drag 500 200 500 300 0.3";
     static readonly int port = FreePort();
     public static readonly string server = "http://127.0.0.1:" + port + "/sport-basketball/";
     static readonly HttpListener listener = GameServer.Start(port);
@@ -19,14 +20,40 @@ public sealed class Launch : IDisposable
     readonly TextWriter console = Console.Out;
     public readonly string prefs;
 
-    // Settings as on the start's command line; the ping target fails when "offline".
+    // Settings as on the start's command line, over the test's server, prefs file and seed.
     public Launch(string prefs = null, params string[] settings)
     {
-        this.prefs = prefs ?? Path.GetTempFileName();
-        if (prefs == null) File.Delete(this.prefs);
+        this.prefs = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
         EngineLoop.Quit();
+        Ping.target = "127.0.0.1";
+        // A new launch starts with the SDK not initialised and no friends.
+        typeof(Facebook.Unity.FB).GetProperty("IsInitialized").GetSetMethod(true).Invoke(null, new object[] { false });
+        Facebook.Unity.FB.friends.Clear();
         Console.SetOut(output);
         Program.Setup(new[] { "--server", server, "--prefs", this.prefs, "--seed", "7" }.Concat(settings).ToArray());
+    }
+
+    public static Launch Online(string token = null, string prefs = null, params string[] settings)
+    {
+        var game = new Launch(prefs, settings.Concat(new[] { "--fb-token", token ?? Guid.NewGuid().ToString("N") }).ToArray());
+        game.Do("wait 3.5", "tap Entrar com Facebook", "wait 0.5");
+        return game;
+    }
+
+    public static Launch Offline()
+    {
+        var game = new Launch();
+        game.Do("wait 3.1", "ServerCommunicator.SetOffline", "wait 0.5");
+        return game;
+    }
+
+    // From the home into a match that has started, with the power-ups chosen.
+    public Launch Match(params int[] powerUps)
+    {
+        Do("UIHomeManager.Play", "wait 0.5");
+        foreach (int id in powerUps) Do("PowerUpUIManager.ChoosePowerUp " + id);
+        Do("tap Comecar", "wait 3.1");
+        return this;
     }
 
     static int FreePort()
@@ -37,6 +64,10 @@ public sealed class Launch : IDisposable
         probe.Stop();
         return free;
     }
+
+    public static T[] All<T>() => UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
+    public static T Get<T>() => All<T>().First();
+    public static Player Player => PlayerManager.Instance.player;
 
     // Runs the commands; returns what they printed.
     public string Do(params string[] commands)
