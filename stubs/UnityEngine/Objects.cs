@@ -236,10 +236,10 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal IEnumerator routine;
 
-        // Returns whether the routine goes on; a WWW it waits on holds it until done.
+        // Returns whether the routine goes on. A WWW is done as soon as it is made, so whatever
+        // the routine waits on, it goes on at the next frame.
         internal bool Step()
         {
-            if (routine.Current is WWW www && !www.isDone) return true;
             try { return routine.MoveNext(); }
             catch (Exception e) { Debug.LogError(e); return false; }
         }

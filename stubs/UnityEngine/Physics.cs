@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine (not the engine itself): plain physics. Bodies move under gravity
-// each fixed step; a sphere that touches a still collider gets OnTriggerEnter or OnCollisionEnter.
+// Stand-in for the Unity engine (not the engine itself): plain physics. A body with an enabled
+// sphere collider (a ball) moves under gravity each fixed step; when it touches a box without a
+// body, both get OnTriggerEnter or OnCollisionEnter, and a solid box bounces it.
 using System.Collections.Generic;
 
 namespace UnityEngine
