@@ -45,7 +45,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public ContactPoint[] contacts;
-        public GameObject gameObject => collider.gameObject;
     }
 
     public static class Physics
@@ -57,19 +56,21 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            var colliders = new List<Collider>();
+            var balls = new List<SphereCollider>();
+            var boxes = new List<BoxCollider>();
             foreach (GameObject g in EngineLoop.objects)
-                if (g.activeInHierarchy) foreach (Component c in g.components) if (c is Collider k && k.enabled) colliders.Add(k);
+                if (g.activeInHierarchy)
+                    foreach (Component c in g.components)
+                        if (c is SphereCollider s && s.enabled && g.GetComponent<Rigidbody>() != null) balls.Add(s);
+                        else if (c is BoxCollider b && b.enabled && g.GetComponent<Rigidbody>() == null) boxes.Add(b);
             var now = new HashSet<(Collider, Collider)>();
-            foreach (Collider c in colliders)
+            foreach (SphereCollider ball in balls)
             {
-                Rigidbody body = c.GetComponent<Rigidbody>();
-                if (!(c is SphereCollider ball) || body == null) continue;
+                Rigidbody body = ball.GetComponent<Rigidbody>();
                 if (body.useGravity) body.velocity += gravity * dt;
                 body.transform.position += body.velocity * dt;
-                foreach (Collider other in colliders)
+                foreach (BoxCollider box in boxes)
                 {
-                    if (!(other is BoxCollider box) || other.GetComponent<Rigidbody>() != null) continue;
                     Vector3 centre = ball.transform.position + ball.center;
                     Vector3 size = Transform.Scale(box.size, box.transform.lossyScale);
                     Vector3 min = box.transform.position + Transform.Scale(box.center, box.transform.lossyScale) - size / 2, max = min + size;

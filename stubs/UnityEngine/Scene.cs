@@ -34,9 +34,9 @@ namespace UnityEngine
     {
         public float volume = 1;
         public bool loop;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; Debug.Log("[sound] " + name + (loop ? " (loop)" : "")); }
-        public void Stop() { isPlaying = false; }
+        public void Play() => Debug.Log("[sound] " + name + (loop ? " (loop)" : ""));
+        // Silence is not printed.
+        public void Stop() { }
     }
 
     // A plain linear mapping: pixelsPerUnit screen pixels to one world unit.
