@@ -10,12 +10,6 @@ using UnityEngine;
 public class SocialManager : MonoBehaviour
 {
     [HideInInspector]
-    public string userID;
-    [HideInInspector]
-    public string userName;
-    [HideInInspector]
-    public Dictionary<string, string> friends = new Dictionary<string, string>();
-    [HideInInspector]
     public string userPictureURL;
     [HideInInspector]
     public Texture userPicture;
@@ -34,16 +28,6 @@ public class SocialManager : MonoBehaviour
 
     public void SetParameters(IGraphResult result)
     {
-        userID = (string)result.ResultDictionary["id"];
-        userName = (string)result.ResultDictionary["first_name"];
-
-        friends.Clear();
-        var friendsResult = (IDictionary<string, object>)result.ResultDictionary["friends"];
-        foreach (IDictionary<string, object> friend in (IEnumerable<object>)friendsResult["data"])
-        {
-            friends[(string)friend["id"]] = (string)friend["first_name"];
-        }
-
         // No push endpoint exists, so the arn is empty.
         ServerCommunicator.Instance.Auth(AccessToken.CurrentAccessToken.TokenString, string.Empty);
     }

@@ -41,6 +41,8 @@ public class StoreManager : MonoBehaviour
 
     public void ItemsLoaded(List<Item> items)
     {
+        externalStore.Initialize(items);
+
         foreach (GameObject go in currentItems)
         {
             Destroy(go);
@@ -91,14 +93,47 @@ public class StoreManager : MonoBehaviour
 }
 
 /// <summary>
-/// A purchase in the app store: a failed one hides the loader, a paid one is validated by the
-/// game's server with the store's receipt.
+/// The app store's products and their purchases: a failed one hides the loader, a paid one is
+/// validated by the game's server with the store's receipt.
 /// </summary>
 public class ExternalStore : IStoreListener
 {
+    private IStoreController controller;
+    private bool initialized;
+
+    // Once, with the products that the store's items name: ad removal is kept, coins are spent.
+    public void Initialize(List<Item> items)
+    {
+        if (initialized)
+        {
+            return;
+        }
+        initialized = true;
+
+        ConfigurationBuilder builder = ConfigurationBuilder.Instance(StandardPurchasingModule.Instance());
+        foreach (Item item in items)
+        {
+            if (!string.IsNullOrEmpty(item.storeID))
+            {
+                builder.AddProduct(item.storeID, item.typeID == ItemType.ADS.GetHashCode() ? ProductType.NonConsumable : ProductType.Consumable);
+            }
+        }
+        UnityPurchasing.Initialize(this, builder);
+    }
+
+    public void OnInitialized(IStoreController controller, IExtensionProvider extensions)
+    {
+        this.controller = controller;
+    }
+
+    public void OnInitializeFailed(InitializationFailureReason error)
+    {
+        Debug.Log("Store initialization failed: " + error);
+    }
+
     public void BuyItem(string storeID)
     {
-        UnityPurchasing.InitiatePurchase(this, storeID);
+        controller.InitiatePurchase(storeID);
     }
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
@@ -111,7 +146,7 @@ public class ExternalStore : IStoreListener
         {
             PayloadGoogle payload = JsonConvert.DeserializeObject<PayloadGoogle>(receipt.Payload);
             JsonGoogle json = JsonConvert.DeserializeObject<JsonGoogle>(payload.json);
-            ServerCommunicator.Instance.ValidateAndroidPurchase(json.purchaseToken, playerID, product.id, receipt.TransactionID);
+            ServerCommunicator.Instance.ValidateAndroidPurchase(json.purchaseToken, playerID, product.definition.id, receipt.TransactionID);
         }
         else
         {
@@ -123,7 +158,7 @@ public class ExternalStore : IStoreListener
 
     public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
     {
-        Debug.Log("Purchase failed: " + product.id + " " + reason);
+        Debug.Log("Purchase failed: " + product.definition.id + " " + reason);
         TipManager.Instance.HideLoader();
     }
 }

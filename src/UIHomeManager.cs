@@ -24,6 +24,7 @@ public class UIHomeManager : MonoBehaviour
 
     void Start()
     {
+        SoundManager.Instance.PlaySoundFromSourceByName("BG OutGame", SoundType.MUSIC, true);
         SetParameters(!ServerCommunicator.Instance.offline);
     }
 

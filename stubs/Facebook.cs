@@ -73,13 +73,7 @@ namespace Facebook.Unity
             string path = query.Split('?')[0];
             string[] parts = path.Trim('/').Split('/');
             if (!IsLoggedIn) result.Error = "not logged in";
-            else if (path == "/me")
-            {
-                result.ResultDictionary["id"] = userId;
-                result.ResultDictionary["first_name"] = firstName;
-                result.ResultDictionary["friends"] = new Dictionary<string, object> { ["data"] = friends.Select(f =>
-                    (object)new Dictionary<string, object> { ["id"] = f.Key, ["first_name"] = f.Value }).ToList() };
-            }
+            else if (path == "/me") { } // the login reads none of the user's fields
             else if (parts.Length == 2 && parts[1] == "picture")
                 result.ResultDictionary["data"] = new Dictionary<string, object> { ["url"] = pictureBase + (parts[0] == "me" ? userId : parts[0]) };
             else if (path == "/me/scores" && method == HttpMethod.POST)

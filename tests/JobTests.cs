@@ -49,6 +49,7 @@ public class JobTests
         using (var game = new Launch(null, "--ping", "nohost.invalid"))
         {
             string screen = game.Do("wait 12.5", "tap Jogar offline", "wait 0.1", "screen");
+            Assert.Contains("[sound] BG OutGame (loop)", screen);
             Assert.Contains("Nome: Leozinho", screen);
             Assert.Contains("Posicao: 999º", screen);
             Assert.DoesNotContain("Sem conexão", screen);
@@ -194,7 +195,7 @@ public class JobTests
     public void MatchStartsWithAGameTokenCountdownWhistleBallMusicAndTutorial()
     {
         using var game = Launch.Online();
-        game.Do("UIHomeManager.Play", "wait 0.5");
+        Assert.Contains("[sound] BG OutGame stops", game.Do("UIHomeManager.Play", "wait 0.5"));
         Assert.Contains("CREATE_GAME", game.Do("tap Comecar"));
         Assert.Contains("Contagem: 3", game.Screen());
         Assert.Contains("Contagem: 2", game.Do("wait 1.5", "screen"));

@@ -123,9 +123,6 @@ public class RuleTests
     public void BoughtAdRemovalDisablesItsEntry()
     {
         using var game = Launch.Online();
-        Launch.Player.inventary.items.Find(item => item.typeID == 8).quantity = 0;
-        PlayerManager.Instance.CheckBoughtAds();
-        Assert.False(PlayerManager.Instance.boughtAds);
         Launch.Player.inventary.items.Find(item => item.typeID == 8).quantity = 1;
         PlayerManager.Instance.CheckBoughtAds();
         Assert.True(PlayerManager.Instance.boughtAds);

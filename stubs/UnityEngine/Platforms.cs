@@ -1,25 +1,57 @@
 // Stand-in for the Unity engine (not the engine itself): the app store's billing, which answers
 // unpaid; only a test's own call lets a purchase pay. The other namespaces that the scripts import.
+using System.Collections.Generic;
 using System.Text.Json;
 
 namespace UnityEngine.Purchasing
 {
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum PurchaseProcessingResult { Complete }
     public enum PurchaseFailureReason { PaymentDeclined }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum InitializationFailureReason { NoProductsAvailable }
+
+    public class ProductDefinition
+    {
+        public string id;
+        public ProductType type;
+    }
 
     public class Product
     {
-        public string id;
+        public ProductDefinition definition;
         public string receipt;
-        public string transactionID;
     }
 
     public class PurchaseEventArgs { public Product purchasedProduct; }
 
     public interface IStoreListener
     {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
+    }
+
+    public interface IStoreController { void InitiatePurchase(string productId); }
+    public interface IExtensionProvider { }
+    public interface IPurchasingModule { }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        public static StandardPurchasingModule Instance() => new StandardPurchasingModule();
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
+
+        public static ConfigurationBuilder Instance(IPurchasingModule module) => new ConfigurationBuilder();
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            products.Add(new ProductDefinition { id = id, type = type });
+            return this;
+        }
     }
 
     public static class UnityPurchasing
@@ -29,29 +61,41 @@ namespace UnityEngine.Purchasing
         // For tests only: the next purchase pays, with a store receipt that carries this token.
         public static void PayNextPurchase(string purchaseToken) => payToken = purchaseToken;
 
-        public static void InitiatePurchase(IStoreListener listener, string productId)
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
-            var product = new Product { id = productId };
-            if (payToken == null)
+            if (builder.products.Count == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+            else listener.OnInitialized(new Store { listener = listener, products = builder.products }, null);
+        }
+
+        class Store : IStoreController
+        {
+            public IStoreListener listener;
+            public List<ProductDefinition> products;
+
+            public void InitiatePurchase(string productId)
             {
-                listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-                return;
+                var product = new Product { definition = products.Find(p => p.id == productId) ?? new ProductDefinition { id = productId } };
+                if (payToken == null)
+                {
+                    listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                    return;
+                }
+                string order = "order-" + productId;
+                string json = JsonSerializer.Serialize(new { purchaseState = 0, purchaseToken = payToken, orderId = order });
+                product.receipt = JsonSerializer.Serialize(new { Store = "GooglePlay", TransactionID = order, Payload = JsonSerializer.Serialize(new { json }) });
+                payToken = null;
+                listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
             }
-            product.transactionID = "order-" + productId;
-            string json = JsonSerializer.Serialize(new { purchaseState = 0, purchaseToken = payToken, orderId = product.transactionID });
-            product.receipt = JsonSerializer.Serialize(new { Store = "GooglePlay", TransactionID = product.transactionID, Payload = JsonSerializer.Serialize(new { json }) });
-            payToken = null;
-            listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
         }
     }
 }
 
 namespace UnityEngine.Advertisements
 {
-    public static class Advertisement { public static bool isInitialized; }
+    public static class Advertisement { }
 }
 
 namespace UnityEngine.SocialPlatforms
 {
-    public enum TimeScope { Today, Week, AllTime }
+    public enum TimeScope { }
 }

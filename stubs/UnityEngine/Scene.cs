@@ -18,13 +18,10 @@ namespace UnityEngine
 
     public class RectTransform : Component
     {
-        public enum Axis { Horizontal, Vertical }
+        public enum Axis { Horizontal }
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta;
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size;
-        }
+        public void SetSizeWithCurrentAnchors(Axis axis, float size) => sizeDelta.x = size;
     }
 
     public class SkinnedMeshRenderer : Renderer { }
@@ -35,8 +32,7 @@ namespace UnityEngine
         public float volume = 1;
         public bool loop;
         public void Play() => Debug.Log("[sound] " + name + (loop ? " (loop)" : ""));
-        // Silence is not printed.
-        public void Stop() { }
+        public void Stop() => Debug.Log("[sound] " + name + " stops");
     }
 
     // A plain linear mapping: pixelsPerUnit screen pixels to one world unit.

@@ -81,14 +81,12 @@ namespace UnityEngine
     public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-        public bool isDone => true;
         public string error { get; }
         public string text { get; } = string.Empty;
         public Texture2D texture { get; }
 
         public WWW(string url, WWWForm form = null)
         {
-            texture = new Texture2D { name = url };
             try
             {
                 using var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -96,6 +94,7 @@ namespace UnityEngine
                 using HttpResponseMessage response = client.Send(request);
                 text = response.Content.ReadAsStringAsync().Result;
                 if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                else texture = new Texture2D { name = url };
             }
             catch (System.Threading.Tasks.TaskCanceledException) { error = "Request timed out"; }
             catch (Exception e) { error = e.Message; }
