@@ -10,11 +10,7 @@ namespace UnityEngine.Purchasing
     public enum ProductType { Consumable, NonConsumable }
     public enum InitializationFailureReason { NoProductsAvailable }
 
-    public class ProductDefinition
-    {
-        public string id;
-        public ProductType type;
-    }
+    public class ProductDefinition { public string id; }
 
     public class Product
     {
@@ -43,13 +39,13 @@ namespace UnityEngine.Purchasing
 
     public class ConfigurationBuilder
     {
-        internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
+        internal readonly List<string> products = new List<string>();
 
         public static ConfigurationBuilder Instance(IPurchasingModule module) => new ConfigurationBuilder();
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition { id = id, type = type });
+            products.Add(id);
             return this;
         }
     }
@@ -64,17 +60,16 @@ namespace UnityEngine.Purchasing
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             if (builder.products.Count == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
-            else listener.OnInitialized(new Store { listener = listener, products = builder.products }, null);
+            else listener.OnInitialized(new Store { listener = listener }, null);
         }
 
         class Store : IStoreController
         {
             public IStoreListener listener;
-            public List<ProductDefinition> products;
 
             public void InitiatePurchase(string productId)
             {
-                var product = new Product { definition = products.Find(p => p.id == productId) ?? new ProductDefinition { id = productId } };
+                var product = new Product { definition = new ProductDefinition { id = productId } };
                 if (payToken == null)
                 {
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
