@@ -46,10 +46,11 @@ public class AccelerometerMoveCam : MonoBehaviour {
          transform.Rotate(new Vector3(0, Input.acceleration.x * Time.deltaTime * speed, 0));
       }
 
-      // Clamping writes zero for X and Z, so any tilt on those axes is dropped.
-      if (transform.eulerAngles.y > maxAngle) {
+      // Clamping writes zero for X and Z, so any tilt on those axes is dropped. The yaw is
+      // compared by its shortest turn from each limit, so it holds across 0 and 360.
+      if (Mathf.DeltaAngle(maxAngle, transform.eulerAngles.y) > 0) {
          transform.eulerAngles = new Vector3(0, maxAngle, 0);
-      } else if (transform.eulerAngles.y < minAngle) {
+      } else if (Mathf.DeltaAngle(minAngle, transform.eulerAngles.y) < 0) {
          transform.eulerAngles = new Vector3(0, minAngle, 0);
       }
 

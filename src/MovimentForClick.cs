@@ -18,8 +18,8 @@ public class MovimentForClick : MonoBehaviour {
 	void Awake () {
         on = true;
         defaltAngle = transform.rotation;
-        // Limits are fixed from the Awake rotation; near 0 or 360 they can fall outside
-        // eulerAngles' 0-360 range and clamping would misfire.
+        // Limits are fixed from the Awake rotation; near 0 or 360 they fall outside eulerAngles'
+        // 0-360 range, so the yaw is compared by its shortest turn from each limit.
         maxAngle = transform.eulerAngles.y + limiteAngle;
         minAngle = transform.eulerAngles.y - limiteAngle;
 	}
@@ -76,7 +76,7 @@ public class MovimentForClick : MonoBehaviour {
         {
             transform.Rotate(new Vector3(0, -speed * Time.deltaTime, 0));
 
-            if(transform.eulerAngles.y < minAngle)
+            if(Mathf.DeltaAngle(minAngle, transform.eulerAngles.y) < 0)
             {
                 transform.eulerAngles = new Vector3(transform.eulerAngles.x, minAngle, transform.eulerAngles.z);
             }
@@ -84,7 +84,7 @@ public class MovimentForClick : MonoBehaviour {
         else
         {
             transform.Rotate(new Vector3(0, speed * Time.deltaTime, 0));
-            if (transform.eulerAngles.y > maxAngle)
+            if (Mathf.DeltaAngle(maxAngle, transform.eulerAngles.y) > 0)
             {
                 transform.eulerAngles = new Vector3(transform.eulerAngles.x, maxAngle, transform.eulerAngles.z);
             }
