@@ -41,6 +41,9 @@ public class FBLogin : MonoBehaviour
     private int pingCount;
     private float waitingTime = 2f;
     private Ping ping;
+    // Failed profile or picture requests tried again, up to MaxRetries.
+    private int retries;
+    private const int MaxRetries = 3;
     void Update()
     {
         if (GameManagerScript.Instance == null && ping != null)
@@ -171,6 +174,7 @@ public class FBLogin : MonoBehaviour
     // This should only be called if the user is logged in
     void OnLoggedIn()
     {
+        retries = 0;
         Debug.Log("Logged in. ID: " + AccessToken.CurrentAccessToken.UserId);
 
         // Request player info
@@ -183,14 +187,18 @@ public class FBLogin : MonoBehaviour
         if (result.Error != null)
         {
             FBUtil.LogError(result.Error);
-            // Let's just try again
-            FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, this.APICallback);
+            // Let's try again a few times, then hide the loader
+            if (retries++ < MaxRetries)
+                FB.API("/me?fields=id,first_name,friends.limit(100).fields(first_name,id)", HttpMethod.GET, this.APICallback);
+            else
+                TipManager.Instance.HideTips();
             return;
         }
 
         SocialManager.Instance.SetParameters(result);
 
         // Load user profile picture
+        retries = 0;
         LoadPictureAPI(FBUtil.GetPictureURL("me", 128, 128), MyPictureCallback);
     }
 
@@ -230,15 +238,16 @@ public class FBLogin : MonoBehaviour
             Debug.Log("Loading image error: " + www.error);
         }
 
-        Instance.MyPictureCallback(www.texture);
+        Instance.MyPictureCallback(www.error == null ? www.texture : null);
     }
     public void MyPictureCallback(Texture texture)
     {
         FBUtil.Log("MyPictureCallback");
         if (texture == null)
         {
-            // Let's try again
-            LoadPictureAPI(FBUtil.GetPictureURL("me", 0, 0, "square"), MyPictureCallback);
+            // Let's try again a few times
+            if (retries++ < MaxRetries)
+                LoadPictureAPI(FBUtil.GetPictureURL("me", 0, 0, "square"), MyPictureCallback);
             return;
         }
 

@@ -41,6 +41,8 @@ namespace Facebook.Unity
         public static Dictionary<string, string> friends = new Dictionary<string, string>();
         // Scores by user id, kept in memory.
         public static Dictionary<string, int> scores = new Dictionary<string, int>();
+        // Set by a test: every graph request fails with it, as when the network is lost.
+        public static string graphError;
 
         public static bool IsInitialized { get; private set; }
         public static bool IsLoggedIn => AccessToken.CurrentAccessToken != null;
@@ -73,6 +75,7 @@ namespace Facebook.Unity
             string path = query.Split('?')[0];
             string[] parts = path.Trim('/').Split('/');
             if (!IsLoggedIn) result.Error = "not logged in";
+            else if (graphError != null) result.Error = graphError;
             else if (path == "/me") { } // the login reads none of the user's fields
             else if (parts.Length == 2 && parts[1] == "picture")
                 result.ResultDictionary["data"] = new Dictionary<string, object> { ["url"] = pictureBase + (parts[0] == "me" ? userId : parts[0]) };
