@@ -97,7 +97,6 @@ public class GameManagerScript : MonoBehaviour
         missScoreDelegate = MissScore;
         BallPolling.Instance.SetMissScoreDelegate(missScoreDelegate);
 
-        currentTime += Time.deltaTime;
         ChangeThrowingPosition(currentPos);
         SoundManager.Instance.StopSoundFromSourceByName("BG OutGame", SoundType.MUSIC);
         PlayerManager.Instance.alreadyPlayed = true;
@@ -105,6 +104,7 @@ public class GameManagerScript : MonoBehaviour
 
     void Update()
     {
+        currentTime += Time.deltaTime;
         if (Input.GetKeyDown(KeyCode.RightArrow))
         {
             TrocarPosicaoNaSeta(1);
@@ -464,7 +464,7 @@ public class GameManagerScript : MonoBehaviour
 
     void PrepararTransicaoParaProximaPosicao(BallBehaviour ball)
     {
-        if(!EmTransicaoDePosicao && ball.pithInfo.PitchNumber == 6)
+        if(!EmTransicaoDePosicao && !GameOver && ball.pithInfo.PitchNumber == 6)
         {
                 if (currentPos == 4)
                 {
@@ -489,6 +489,7 @@ public class GameManagerScript : MonoBehaviour
     {
         if (GameOver) return;
 
+        CancelInvoke("IrParaProximaPosicao");
         EmTransicaoDePosicao = false;
         ballsThrown = 1;
         currentPos += index;
@@ -602,6 +603,7 @@ public class GameManagerScript : MonoBehaviour
         if (!canStart)
         {
             SceneManager.LoadSceneAsync(2);
+            return;
         }
 
         Invoke("InitTimer", 3.0f);
