@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine.UI;
 
 using Newtonsoft.Json;
@@ -155,13 +156,13 @@ public class ServerCommunicator : MonoBehaviour {
         WWWForm form = new WWWForm();
         form.AddField("playerID", playerID.ToString());
         form.AddField("position", position.ToString());
-        form.AddField("power", power.ToString());
-        form.AddField("horizontalDistance", horizontalDistance.ToString());
+        form.AddField("power", power.ToString(CultureInfo.InvariantCulture));
+        form.AddField("horizontalDistance", horizontalDistance.ToString(CultureInfo.InvariantCulture));
         form.AddField("h", string.Empty);
         form.AddField("f", final.ToString());
         form.AddField("itemID", itemID.ToString());
         form.AddField("score", score.ToString());
-        form.AddField("axisX", time.ToString());
+        form.AddField("axisX", time.ToString(CultureInfo.InvariantCulture));
         form.AddField("wind", wind);
 
         WWW www = new WWW(finalURL, form);
@@ -338,11 +339,10 @@ public class ServerCommunicator : MonoBehaviour {
         {
             errorMessage = www.error;
 
-            if (errorMessage.Contains("timed out"))
-            {
-                TipManager.Instance.HideTips();
-                PopupManager.Instance.ShowPopup(PopupManager.POPUP_CONNECTION);
-            }
+            // Any failed request, a timeout or another error, ends the loader and shows the popup.
+            TipManager.Instance.HideTips();
+            TipManager.Instance.HideLoader();
+            PopupManager.Instance.ShowPopup(PopupManager.POPUP_CONNECTION);
 
             print("Error! - " + errorMessage + " | Response: " + response);
         }
