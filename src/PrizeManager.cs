@@ -117,10 +117,11 @@ public class PrizeManager : MonoBehaviour
 
     private IEnumerator LoadPictureEnumerator(string url)
     {
-        // Waits for the download, then applies whatever texture WWW returns.
+        // Waits for the download, then applies its texture if it succeeded.
         WWW www = new WWW(url);
         yield return www;
-        MyPictureCallback(www.texture);
+        if (www.error == null)
+            MyPictureCallback(www.texture);
     }
 
     void MyPictureCallback(Texture texture)

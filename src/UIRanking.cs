@@ -72,11 +72,12 @@ public class UIRanking : MonoBehaviour {
 
 	/// <summary>
 	/// Clears the previous board right away, then fills it 0.5 s later; a second call within that
-	/// delay replaces currentRanking, so only the latest one is drawn.
+	/// delay replaces currentRanking and the pending fill, so only the latest one is drawn, once.
 	/// </summary>
 	public void SetRanking(Ranking ranking) {
 		Reset();
 		currentRanking = ranking;
+		CancelInvoke("SetCurrentRanking");
 		Invoke("SetCurrentRanking" , 0.5f);
 	}
 

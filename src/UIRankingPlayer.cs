@@ -68,7 +68,8 @@ public class UIRankingPlayer : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		
-		MyPictureCallback(www.texture);
+		if (www.error == null)
+			MyPictureCallback(www.texture);
 	}
 	
 	private void MyPictureCallback(Texture texture) {
