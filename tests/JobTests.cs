@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Specialized;
+using System.Globalization;
 using System.Linq;
 using Facebook.Unity;
 using UnityEngine;
@@ -44,6 +46,32 @@ public class JobTests
     }
 
     [Fact]
+    public void AFailingProfileOrPictureIsTriedAgainAFewTimesThenGivenUp()
+    {
+        using (var game = new Launch())
+        {
+            FB.pictureBase = "http://127.0.0.1:1/";
+            string output = game.Do("wait 3.5", "tap Entrar com Facebook", "wait 1");
+            Assert.Contains("[scene] Home", output);
+            Assert.Equal(4, output.Split("Loading image error").Length - 1);
+        }
+        using (var game = new Launch())
+        {
+            FB.graphError = "network lost";
+            try
+            {
+                string output = game.Do("wait 3.5", "tap Entrar com Facebook", "wait 0.5");
+                Assert.Equal(4, output.Split("network lost").Length - 1);
+                Assert.DoesNotContain("Dica", game.Screen());
+            }
+            finally
+            {
+                FB.graphError = null;
+            }
+        }
+    }
+
+    [Fact]
     public void ConnectionPopupPlaysOfflineOrRetries()
     {
         using (var game = new Launch(null, "--ping", "nohost.invalid"))
@@ -74,11 +102,17 @@ public class JobTests
         Transform camera = Launch.Get<AccelerometerMoveCam>().transform;
         game.Do("tilt 0.5", "wait 0.5");
         Assert.InRange(camera.eulerAngles.y, 10, 20);
+        game.Do("tilt -0.5", "wait 3", "tilt 0");
+        Assert.Equal(315, camera.eulerAngles.y, 2);
 
         Transform shelf = Launch.Get<MovimentForClick>().transform;
         screen = game.Do("ButtonForClick.Enable", "drag 300 300 500 300 0.3", "screen");
         Assert.InRange(shelf.eulerAngles.y, 300, 359);
         Assert.Contains("Titulo: Camisa Azul", screen);
+        game.Do("drag 300 300 900 300 1");
+        Assert.Equal(330, shelf.eulerAngles.y, 2);
+        game.Do("drag 500 300 400 300 0.2");
+        Assert.InRange(shelf.eulerAngles.y, 331, 359);
 
         Assert.Contains("[open] http://www.example-games.example/Termos", game.Do("tap Privacidade"));
     }
@@ -172,6 +206,11 @@ public class JobTests
         Assert.Contains("Colocacao: 4º AO 10º LUGAR", screen);
         Assert.Contains("Periodo: termina ", screen);
         Assert.Contains("Imagem: picture " + Launch.server + "image/prize.png", screen);
+
+        ServerCommunicator.Instance.baseURL = "http://127.0.0.1:1/sport-basketball/";
+        screen = game.Do("PrizeManager.LoadPrizes", "wait 0.1", "screen");
+        Assert.DoesNotContain("Carregando", screen);
+        Assert.Contains("Sem conexão com a internet", screen);
     }
 
     [Fact]
@@ -221,6 +260,21 @@ public class JobTests
         using (var game = Launch.Online().Match())
         {
             Assert.Contains("SHOOT", game.Do(Launch.Good, "wait 2"));
+            var forms = Launch.CaptureServerCalls();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("pt-BR");
+            try
+            {
+                game.Do(Launch.Good, "wait 2");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            float power = BallPolling.Instance.activeBallsList.Last(ball => ball.thrown).pithInfo.Power.y;
+            NameValueCollection shot = forms.Single();
+            Assert.Equal(power, float.Parse(shot["power"], CultureInfo.InvariantCulture));
+            Assert.InRange(float.Parse(shot["axisX"], CultureInfo.InvariantCulture), 7, 9);
         }
     }
 
@@ -292,6 +346,14 @@ public class JobTests
             string screen = game.Do(Launch.Good, "wait 36", "screen");
             Assert.Contains("Total: 4\nAcertos: 1\nMoedas: 0\nNovo recorde: NOVO RECORDE!", screen);
             Assert.Equal(4, FB.scores[FB.userId]);
+        }
+        using (var game = Launch.Online().Match())
+        {
+            game.Do("key LeftArrow");
+            for (int i = 0; i < 5; i++) game.Do(Launch.Good, "wait 0.6");
+            while (GameManagerScript.Instance.matchTimer > 1) game.Do("wait 0.1");
+            string output = game.Do(Launch.Good, "wait 5");
+            Assert.Single(output.Split('\n'), line => line == "GAME_INFO");
         }
     }
 

@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Web;
 using UnityEngine;
 using Xunit;
 
@@ -54,6 +59,27 @@ public sealed class Launch : IDisposable
         foreach (int id in powerUps) Do("PowerUpUIManager.ChoosePowerUp " + id);
         Do("tap Comecar", "wait 3.1");
         return this;
+    }
+
+    // Points the game's server calls at a listener that keeps each form posted and answers "{}".
+    public static List<NameValueCollection> CaptureServerCalls()
+    {
+        var forms = new List<NameValueCollection>();
+        var capture = new HttpListener();
+        string url = "http://127.0.0.1:" + FreePort() + "/";
+        capture.Prefixes.Add(url);
+        capture.Start();
+        new Thread(() =>
+        {
+            while (true)
+            {
+                HttpListenerContext context = capture.GetContext();
+                lock (forms) forms.Add(HttpUtility.ParseQueryString(new StreamReader(context.Request.InputStream).ReadToEnd()));
+                context.Response.Close(Encoding.UTF8.GetBytes("{}"), false);
+            }
+        }) { IsBackground = true }.Start();
+        ServerCommunicator.Instance.baseURL = url;
+        return forms;
     }
 
     static int FreePort()
