@@ -14,10 +14,10 @@ public class AroBehaviour : MonoBehaviour
         //if any other object has a similar collider nothing will happen.
         if (other.CompareTag("Bola"))
         {
-            BallBehaviour BallBehaviour = other.gameObject.GetComponent<BallBehaviour>();
+            BallBehaviour ballBehaviour = other.gameObject.GetComponent<BallBehaviour>();
             // Scored is set before IncreaseScore so the ball stops counting as a miss.
-            BallBehaviour.pithInfo.Scored = true;
-            GameManagerScript.Instance.IncreaseScore(BallBehaviour);
+            ballBehaviour.pitchInfo.Scored = true;
+            GameManagerScript.Instance.IncreaseScore(ballBehaviour);
         }
     }
 }

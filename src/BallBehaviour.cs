@@ -17,7 +17,7 @@ public class BallBehaviour : MonoBehaviour
     [HideInInspector]
     public int indexOnActiveList;
     [HideInInspector]
-    public float AroTargerHeight;
+    public float AroTargetHeight;
     private BallPolling.RecycleBallDelegate recycleDelegate;
     private GameManagerScript.MissScoreDelegate missScoreDelegate;
     public bool special = false;
@@ -28,7 +28,7 @@ public class BallBehaviour : MonoBehaviour
     [HideInInspector]
     public Wind currentWind;
 
-    public Pitch pithInfo = new Pitch();
+    public Pitch pitchInfo = new Pitch();
 
     bool shouldIgnore = false;
     public bool thrown = false;
@@ -62,7 +62,7 @@ public class BallBehaviour : MonoBehaviour
         lastYPos = 0;
         isChua = true;
         shouldIgnore = false;
-        this.pithInfo.Scored = false;
+        this.pitchInfo.Scored = false;
         recycleDelegate(this);
     }
 
@@ -70,7 +70,7 @@ public class BallBehaviour : MonoBehaviour
     {
         lastYPos = 0;
         isChua = true;
-        this.pithInfo.Scored = false;
+        this.pitchInfo.Scored = false;
         shouldIgnore = false;
     }
 
@@ -116,7 +116,7 @@ public class BallBehaviour : MonoBehaviour
     private bool CantScoreAnymore()
     {
         // A miss means falling, below the hoop height and not yet scored.
-        return isFalling() && transform.position.y < AroTargerHeight && !this.pithInfo.Scored; // abaixo do aro
+        return isFalling() && transform.position.y < AroTargetHeight && !this.pitchInfo.Scored; // abaixo do aro
     }
 
     private bool isFalling()
@@ -128,7 +128,7 @@ public class BallBehaviour : MonoBehaviour
 
     void OnCollisionEnter(Collision other)
     {
-        if (other.collider.CompareTag("Aro") && pithInfo.Scored == false)
+        if (other.collider.CompareTag("Aro") && pitchInfo.Scored == false)
         {
             kickarsom.Play();
             // isChua stays true only if the ball never touched the rim or board, which picks the

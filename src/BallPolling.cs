@@ -23,9 +23,9 @@ public class BallPolling : MonoBehaviour
     private GameManagerScript.MissScoreDelegate missScoreDelegate;
 
     /// <summary>
-    /// Despite its name this is a FIFO queue, so the ball returned longest ago is used first.
+    /// A FIFO queue, so the ball returned longest ago is used first.
     /// </summary>
-    private Queue<BallBehaviour> m_InactiveBallsStack = new Queue<BallBehaviour>();
+    private Queue<BallBehaviour> m_InactiveBallsQueue = new Queue<BallBehaviour>();
 
     public int BallLayerNumber = 8;
     public int CarrinhoLayerNumber = 10;
@@ -44,7 +44,7 @@ public class BallPolling : MonoBehaviour
         recycleDelegate = RecycleBall;
         for (int i = 0; i < ballsArray.Length; ++i)
         {
-            m_InactiveBallsStack.Enqueue(ballsArray[i]);
+            m_InactiveBallsQueue.Enqueue(ballsArray[i]);
             // Starting local positions are saved in array order so ResetCarrinho can put each ball
             // back by index.
             BallInitialPos.Add(ballsArray[i].transform.localPosition);
@@ -67,13 +67,13 @@ public class BallPolling : MonoBehaviour
         }
         else
         {
-            if (m_InactiveBallsStack.Count == 0)
+            if (m_InactiveBallsQueue.Count == 0)
             {
                 // Returns null when the queue is empty, so callers must check CanThrow or test for
                 // null.
                 return null;
             }
-            ballObj = m_InactiveBallsStack.Dequeue();
+            ballObj = m_InactiveBallsQueue.Dequeue();
             ballObj.rigidbody.velocity = Vector3.zero;
             ballObj.rigidbody.angularVelocity = Vector3.zero;
             // Thrown balls move to the ball layer; ResetCarrinho moves them back.
@@ -106,9 +106,9 @@ public class BallPolling : MonoBehaviour
 
     public void CleanLastPositionPitches()
     {
-        foreach (var pitch in activeBallsList)
+        foreach (var ball in activeBallsList)
         {
-            pitch.ShowBall();
+            ball.ShowBall();
         }
         // Clears the list but does not add the balls back to the queue.
         activeBallsList.RemoveRange(0, activeBallsList.Count);
@@ -117,16 +117,16 @@ public class BallPolling : MonoBehaviour
     public bool CanThrow()
     {
         // A held second-chance ball is not counted here.
-        return m_InactiveBallsStack.Count > 0;
+        return m_InactiveBallsQueue.Count > 0;
     }
 
     public void RecycleBall(BallBehaviour ballObj)
     {
         // A second-chance shot keeps its ball for the next SummonBall instead of returning it to
         // the queue.
-        if (!ballObj.pithInfo.HasPowerUp(PowerUp.PowerUpType.SECOND_CHANCE))
+        if (!ballObj.pitchInfo.HasPowerUp(PowerUp.PowerUpType.SECOND_CHANCE))
         {
-            m_InactiveBallsStack.Enqueue(ballObj);
+            m_InactiveBallsQueue.Enqueue(ballObj);
         }
         else
         {
@@ -134,12 +134,12 @@ public class BallPolling : MonoBehaviour
 
         }
         // The power-up is cleared so the ball is not held again on its next recycle.
-        ballObj.pithInfo.InsertUsedPowerUps(PowerUp.PowerUpType.NONE);
+        ballObj.pitchInfo.InsertUsedPowerUps(PowerUp.PowerUpType.NONE);
     }
 
     public void AddBall(BallBehaviour ballObj)
     {
-        m_InactiveBallsStack.Enqueue(ballObj);
+        m_InactiveBallsQueue.Enqueue(ballObj);
     }
 
     public void ResetCarrinho()

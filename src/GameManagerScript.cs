@@ -25,7 +25,7 @@ public class GameManagerScript : MonoBehaviour
     [HideInInspector] public bool GameOver;
 
     [HideInInspector]
-    public bool SeconChanceBallOnAir = false;
+    public bool SecondChanceBallOnAir = false;
 
     public Camera ScreenCamera;
 
@@ -166,15 +166,15 @@ public class GameManagerScript : MonoBehaviour
 
         // Regra da Ficha
 
-        if (ball.pithInfo.HasPowerUp(PowerUpType.MULTIPLIER))
+        if (ball.pitchInfo.HasPowerUp(PowerUpType.MULTIPLIER))
         {
             multiplier = 2;
         }
-        else if (ball.pithInfo.HasPowerUp(PowerUpType.MULTIPLIERX3))
+        else if (ball.pitchInfo.HasPowerUp(PowerUpType.MULTIPLIERX3))
         {
             multiplier = 3;
         }
-        else if (ball.pithInfo.HasPowerUp(PowerUpType.MULTIPLIERX4))
+        else if (ball.pitchInfo.HasPowerUp(PowerUpType.MULTIPLIERX4))
         {
             multiplier = 4;
         }
@@ -203,7 +203,7 @@ public class GameManagerScript : MonoBehaviour
             scoreToAdd = player.GetComponent<ShootParableBehaviour>().shootPositions[currentPos].score;
         }
 
-        scoreToAdd *= ball.pithInfo.ScoreMultiplier;
+        scoreToAdd *= ball.pitchInfo.ScoreMultiplier;
         scoreToAdd *= multiplier;
 
         if (!ball.isChua)
@@ -219,7 +219,7 @@ public class GameManagerScript : MonoBehaviour
             SoundManager.Instance.PlayRandomSoundFromSourceByName(new[] {"Acertou1", "Acertou2", "1"}, SoundType.EFFECTS);
         }
 
-        if (ball.pithInfo.HasPowerUp(PowerUpType.MULTIPLIER))
+        if (ball.pitchInfo.HasPowerUp(PowerUpType.MULTIPLIER))
             SoundManager.Instance.PlaySoundFromSourceByName("Acertou1", SoundType.EFFECTS);
 
         ShowScoreParticle(scoreToAdd);
@@ -227,7 +227,7 @@ public class GameManagerScript : MonoBehaviour
         score += scoreToAdd;
 
         UIManager.Instance.pontuacaoText.text = "" + score;
-        SeconChanceBallOnAir = false;
+        SecondChanceBallOnAir = false;
         SendShoot(ball, scoreToAdd);
         PrepararTransicaoParaProximaPosicao(ball);
     }
@@ -251,26 +251,26 @@ public class GameManagerScript : MonoBehaviour
 
         if (!ServerCommunicator.Instance.offline)
         {
-            ServerCommunicator.Instance.Shoot(PlayerManager.Instance.player.id, currentPos, ball.pithInfo.Power.y, ball.pithInfo.Power.z,
-            score, currentTime, GameOver, (int) player.GetComponent<ShootParableBehaviour>().wind.strong, ball.pithInfo.powerUpType_FirstSlot.GetHashCode());
+            ServerCommunicator.Instance.Shoot(PlayerManager.Instance.player.id, currentPos, ball.pitchInfo.Power.y, ball.pitchInfo.Power.z,
+            score, currentTime, GameOver, (int) player.GetComponent<ShootParableBehaviour>().wind.strong, ball.pitchInfo.powerUpType_FirstSlot.GetHashCode());
         }
 
-        if (ball.pithInfo.powerUpType_FirstSlot == PowerUpType.NONE)
+        if (ball.pitchInfo.powerUpType_FirstSlot == PowerUpType.NONE)
         {
             SFXManager.Instance.DestroyParticle(7);
-            Debug.Log("PowerUP:  - " + ball.pithInfo.powerUpType_FirstSlot + " - " + ball.pithInfo.powerUpType_FirstSlot.GetHashCode());
+            Debug.Log("PowerUP:  - " + ball.pitchInfo.powerUpType_FirstSlot + " - " + ball.pitchInfo.powerUpType_FirstSlot.GetHashCode());
         }
 
         if (score > 0)
         {
             correctThrowsCount++;
             SFXManager.Instance.DestroyParticle(9);
-            ball.pithInfo.powerUpType_FirstSlot = PowerUpType.NONE;
+            ball.pitchInfo.powerUpType_FirstSlot = PowerUpType.NONE;
         }
 
-        if (PowerUpFirstSlot == PowerUpType.MULTIPLIER || ball.pithInfo.powerUpType_FirstSlot == PowerUpType.MULTIPLIER ||
-            PowerUpFirstSlot == PowerUpType.MULTIPLIERX3 || ball.pithInfo.powerUpType_FirstSlot == PowerUpType.MULTIPLIERX3 ||
-            PowerUpFirstSlot == PowerUpType.MULTIPLIERX4 || ball.pithInfo.powerUpType_FirstSlot == PowerUpType.MULTIPLIERX4)
+        if (PowerUpFirstSlot == PowerUpType.MULTIPLIER || ball.pitchInfo.powerUpType_FirstSlot == PowerUpType.MULTIPLIER ||
+            PowerUpFirstSlot == PowerUpType.MULTIPLIERX3 || ball.pitchInfo.powerUpType_FirstSlot == PowerUpType.MULTIPLIERX3 ||
+            PowerUpFirstSlot == PowerUpType.MULTIPLIERX4 || ball.pitchInfo.powerUpType_FirstSlot == PowerUpType.MULTIPLIERX4)
         {
             SFXManager.Instance.DestroyParticle(9);
             SFXManager.Instance.DestroyParticle(18);
@@ -298,7 +298,7 @@ public class GameManagerScript : MonoBehaviour
 
     public void ChangeBallFX(BallBehaviour ball)
     {
-        switch (ball.pithInfo.powerUpType_FirstSlot)
+        switch (ball.pitchInfo.powerUpType_FirstSlot)
         {
             case PowerUpType.GUIDED_BALL:
                 SFXManager.Instance.DestroyParticle(8);
@@ -322,10 +322,10 @@ public class GameManagerScript : MonoBehaviour
     {
         pointsOnRow = 0;
 
-        if (ball.pithInfo.HasPowerUp(PowerUpType.SECOND_CHANCE))
+        if (ball.pitchInfo.HasPowerUp(PowerUpType.SECOND_CHANCE))
         {
             SendShoot(ball, 0);
-            SeconChanceBallOnAir = false;
+            SecondChanceBallOnAir = false;
             ballsThrown--;
 
             ball.Recycle();
@@ -347,8 +347,8 @@ public class GameManagerScript : MonoBehaviour
 
             UIManager.Instance.HideSequences();
 
-            if (ball.pithInfo.HasPowerUp(PowerUpType.MULTIPLIER) || ball.pithInfo.HasPowerUp(PowerUpType.MULTIPLIERX3)
-                || ball.pithInfo.HasPowerUp(PowerUpType.MULTIPLIERX4))
+            if (ball.pitchInfo.HasPowerUp(PowerUpType.MULTIPLIER) || ball.pitchInfo.HasPowerUp(PowerUpType.MULTIPLIERX3)
+                || ball.pitchInfo.HasPowerUp(PowerUpType.MULTIPLIERX4))
             {
                 SoundManager.Instance.PlaySoundFromSourceByName("PwX2Sair", SoundType.EFFECTS);
             }
@@ -398,7 +398,7 @@ public class GameManagerScript : MonoBehaviour
     {
         for (int i = indexActiveBall; i < BallPolling.Instance.activeBallsList.Count; i++)
         {
-            BallPolling.Instance.activeBallsList[i].pithInfo.ScoreMultiplier = currentScoreMultiplier;
+            BallPolling.Instance.activeBallsList[i].pitchInfo.ScoreMultiplier = currentScoreMultiplier;
         }
     }
 
@@ -415,20 +415,20 @@ public class GameManagerScript : MonoBehaviour
 
             cameraMov.Follow();
 
-        if (ball.pithInfo.HasPowerUp(PowerUpType.FORCE_VISUAL_CLUE))
+        if (ball.pitchInfo.HasPowerUp(PowerUpType.FORCE_VISUAL_CLUE))
         {
             HidePowerVisualClue();
         }
         else
         {
-            if (ball.pithInfo.HasPowerUp(PowerUpType.SECOND_CHANCE))
+            if (ball.pitchInfo.HasPowerUp(PowerUpType.SECOND_CHANCE))
             {
                 Debug.Log("AKE");
-                SeconChanceBallOnAir = true;
+                SecondChanceBallOnAir = true;
                 return;
             }
 
-            if (ball.pithInfo.HasPowerUp(PowerUpType.GUIDED_BALL))
+            if (ball.pitchInfo.HasPowerUp(PowerUpType.GUIDED_BALL))
                 SoundManager.Instance.PlaySoundFromSourceByName("PwBolaPerfeita", SoundType.EFFECTS);
         }
 
@@ -444,11 +444,11 @@ public class GameManagerScript : MonoBehaviour
 
     public void AddPowerUpsOnPitch(BallBehaviour ball)
     {
-        ball.pithInfo.InsertUsedPowerUps(PowerUpFirstSlot);
+        ball.pitchInfo.InsertUsedPowerUps(PowerUpFirstSlot);
 
         if (PowerUpFirstSlot == PowerUpType.GUIDED_BALL)
         {
-            ball.pithInfo.Power = getPerfectPowerOfCurrentPosition();
+            ball.pitchInfo.Power = getPerfectPowerOfCurrentPosition();
         }
     }
 
@@ -464,7 +464,7 @@ public class GameManagerScript : MonoBehaviour
 
     void PrepararTransicaoParaProximaPosicao(BallBehaviour ball)
     {
-        if(!EmTransicaoDePosicao && !GameOver && ball.pithInfo.PitchNumber == 6)
+        if(!EmTransicaoDePosicao && !GameOver && ball.pitchInfo.PitchNumber == 6)
         {
                 if (currentPos == 4)
                 {

@@ -11,13 +11,13 @@ public class MovimentForClick : MonoBehaviour {
     private float distanceMoviment;
     private float maxAngle;
     private float minAngle;
-    private Quaternion defaltAngle;
+    private Quaternion defaultAngle;
     private bool able, on;
 
 	// Use this for initialization
 	void Awake () {
         on = true;
-        defaltAngle = transform.rotation;
+        defaultAngle = transform.rotation;
         // Limits are fixed from the Awake rotation; near 0 or 360 they fall outside eulerAngles'
         // 0-360 range, so the yaw is compared by its shortest turn from each limit.
         maxAngle = transform.eulerAngles.y + limiteAngle;
@@ -60,7 +60,7 @@ public class MovimentForClick : MonoBehaviour {
     void ReturnToStartPosition()
     {
         distanceMoviment = 0;
-        transform.rotation = Quaternion.Slerp(transform.rotation, defaltAngle, returnSpeed * Time.deltaTime);
+        transform.rotation = Quaternion.Slerp(transform.rotation, defaultAngle, returnSpeed * Time.deltaTime);
     }
 
     void CalculateDistanceValue()

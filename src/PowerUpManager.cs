@@ -163,7 +163,7 @@ public class PowerUpManager : MonoBehaviour {
 
         // Visual effect comes after GameManagerScript has registered the power-up, so it sees the
         // new state.
-        ApplyEffetcOfPowerUpInWorld(p.Type);
+        ApplyEffectOfPowerUpInWorld(p.Type);
     }
 
     public void alerta() {
@@ -174,7 +174,7 @@ public class PowerUpManager : MonoBehaviour {
     /// The ball flag is not read; SECOND_CHANCE and GUIDED_BALL need player.currentBall to be
     /// non-null.
     /// </summary>
-    public void ApplyEffetcOfPowerUpInWorld(PowerUp.PowerUpType pType, bool ball = false) {
+    public void ApplyEffectOfPowerUpInWorld(PowerUp.PowerUpType pType, bool ball = false) {
         switch (pType) {
             case PowerUp.PowerUpType.STOP_TIME:
                 StopTimer();

@@ -48,7 +48,7 @@ public class ShootParableBehaviour : MonoBehaviour {
             && !GameManagerScript.Instance.starting
             && !GameManagerScript.Instance.EmTransicaoDePosicao
             && !GameManagerScript.Instance.GameOver
-            && !GameManagerScript.Instance.SeconChanceBallOnAir)
+            && !GameManagerScript.Instance.SecondChanceBallOnAir)
         {
             InverseShoot();
         }
@@ -138,7 +138,7 @@ public class ShootParableBehaviour : MonoBehaviour {
         ball.transform.SetParent(carBallTransform);
         ball.transform.position = aimTransform.position;
         ball.transform.rotation = transform.rotation;
-        ball.pithInfo.ScoreMultiplier = GameManagerScript.Instance.currentScoreMultiplier;
+        ball.pitchInfo.ScoreMultiplier = GameManagerScript.Instance.currentScoreMultiplier;
 
         var perfectY = new Vector3(0, wind.perfectY);
         perfectY.x = Mathf.Abs(wind.perfectX);
@@ -212,7 +212,7 @@ public class ShootParableBehaviour : MonoBehaviour {
             throwingVelocity.x = wind.perfectX;
 
         /// Lança a bola para acertar a cesta
-        PlayerThrowBallball(ball);
+        PlayerThrowBall(ball);
     }
 
     public void LoadWind() {
@@ -275,18 +275,18 @@ public class ShootParableBehaviour : MonoBehaviour {
         }
     }
 
-    private void PlayerThrowBallball(BallBehaviour ball) {
-        ball.pithInfo.Power = throwingVelocity;
-        ball.pithInfo.PitchNumber = GameManagerScript.Instance.ballsThrown;
-        ball.AroTargerHeight = player.targetTransform.position.y;
+    private void PlayerThrowBall(BallBehaviour ball) {
+        ball.pitchInfo.Power = throwingVelocity;
+        ball.pitchInfo.PitchNumber = GameManagerScript.Instance.ballsThrown;
+        ball.AroTargetHeight = player.targetTransform.position.y;
 
         GameManagerScript.Instance.AddPowerUpsOnPitch(ball);
 
         ball.rigidbody.useGravity = true;
         ball.sphereCollider.enabled = true;
         // Torque opposite to the force gives the ball backspin.
-        ball.rigidbody.AddRelativeTorque(-ball.pithInfo.Power, ForceMode.Impulse);
-        ball.rigidbody.AddRelativeForce(ball.pithInfo.Power, ForceMode.Impulse);
+        ball.rigidbody.AddRelativeTorque(-ball.pitchInfo.Power, ForceMode.Impulse);
+        ball.rigidbody.AddRelativeForce(ball.pitchInfo.Power, ForceMode.Impulse);
 
         // Cleared so the next drag starts from zero and InverseShoot's zero checks work.
         throwingVelocity = Vector3.zero;
@@ -295,7 +295,7 @@ public class ShootParableBehaviour : MonoBehaviour {
         GameManagerScript.Instance.PlayerThrowBall(ball);
 
         /// não dá mais a bola se for arremesso 6+
-        if (ball.pithInfo.PitchNumber < 6 && ball.pithInfo.powerUpType_FirstSlot != PowerUp.PowerUpType.SECOND_CHANCE) {
+        if (ball.pitchInfo.PitchNumber < 6 && ball.pitchInfo.powerUpType_FirstSlot != PowerUp.PowerUpType.SECOND_CHANCE) {
             GameManagerScript.Instance.player.TakeBall();
         }
     }

@@ -271,7 +271,7 @@ public class JobTests
             {
                 CultureInfo.CurrentCulture = culture;
             }
-            float power = BallPolling.Instance.activeBallsList.Last(ball => ball.thrown).pithInfo.Power.y;
+            float power = BallPolling.Instance.activeBallsList.Last(ball => ball.thrown).pitchInfo.Power.y;
             NameValueCollection shot = forms.Single();
             Assert.Equal(power, float.Parse(shot["power"], CultureInfo.InvariantCulture));
             Assert.InRange(float.Parse(shot["axisX"], CultureInfo.InvariantCulture), 7, 9);

@@ -13,7 +13,7 @@ public class RuleTests
     static Vector3 Throw(Launch game, string drag)
     {
         game.Do(drag, "wait 0.4");
-        return BallPolling.Instance.activeBallsList.Last(ball => ball.thrown).pithInfo.Power;
+        return BallPolling.Instance.activeBallsList.Last(ball => ball.thrown).pitchInfo.Power;
     }
 
     [Fact]
