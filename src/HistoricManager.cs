@@ -54,7 +54,7 @@ public class HistoricManager : MonoBehaviour
 
         foreach (Score scoreItem in historic.scores)
         {
-            var currentHistoric = (HistoricItemUI)Instantiate(historicItemPrefab, Vector3.zero, Quaternion.identity);
+            var currentHistoric = Instantiate(historicItemPrefab, Vector3.zero, Quaternion.identity);
             currentHistoric.SetHistoric(scoreItem.rankingScore, scoreItem.day);
             // The row is parented after it is created, and position and scale are then reset so it
             // sits inside the holder's layout.

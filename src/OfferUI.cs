@@ -61,7 +61,7 @@ public class OfferUI : MonoBehaviour {
 	/// </summary>
 	private void LoadItems() {
 		currentQuantity++;
-		OfferItem offerItem = (OfferItem)Instantiate(offerItemPrefab,Vector3.zero,Quaternion.identity);
+		OfferItem offerItem = Instantiate(offerItemPrefab,Vector3.zero,Quaternion.identity);
 		offerItem.SetParameters(offer.items[currentQuantity - 1]);
 		offerItem.transform.SetParent(offerItemHolder.transform);
 		offerItem.transform.localPosition = Vector3.zero;

@@ -157,7 +157,7 @@ public class PowerUpManager : MonoBehaviour {
         var p = powerUps[index];
         // The result of Use is not checked, so the effect is applied even when the usage limit is
         // reached.
-        var found = p.Use();
+        p.Use();
 
         GameManagerScript.Instance.UsingPowerUp(p.Type);
 

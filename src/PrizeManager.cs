@@ -96,7 +96,7 @@ public class PrizeManager : MonoBehaviour
             {
                 // Extra prizes clone the last UI entry and keep the clone in prizesUIs, so a later
                 // call reuses it. Needs at least one prefab in the list.
-                PrizeUI newPrize = (PrizeUI)Instantiate(prizesUIs[prizesUIs.Count - 1], Vector3.zero, Quaternion.identity);
+                PrizeUI newPrize = Instantiate(prizesUIs[prizesUIs.Count - 1], Vector3.zero, Quaternion.identity);
                 newPrize.transform.SetParent(prizeHolder.transform);
                 newPrize.transform.localPosition = Vector3.zero;
                 newPrize.transform.localScale = Vector3.one;

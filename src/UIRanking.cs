@@ -110,7 +110,7 @@ public class UIRanking : MonoBehaviour {
 
 				// Reset-to-zero scale and position after reparenting keep the spawned row from
 				// inheriting the prefab world transform.
-				UIRankingPlayer rankPlayer = (UIRankingPlayer)Instantiate(rankingPlayerPrefab,Vector3.zero,Quaternion.identity);
+				UIRankingPlayer rankPlayer = Instantiate(rankingPlayerPrefab,Vector3.zero,Quaternion.identity);
 				rankPlayer.gameObject.SetActive(true);
 				rankPlayer.transform.SetParent(rankingHolder.transform);
 				rankPlayer.transform.localScale = Vector3.one;
