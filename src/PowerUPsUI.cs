@@ -33,8 +33,8 @@ public class PowerUPsUI : MonoBehaviour {
 
 		name.text = item.name;
 
-		// Type 3 shows the owned count, singular for exactly one.
-		if(item.typeID == 3) {
+		// Power-ups show the owned count, singular for exactly one.
+		if(item.typeID == ItemType.POWERUP.GetHashCode()) {
 			if(itemBought != null && itemBought.quantity > 1) {
 				coinsQuantity.text = "você tem: "+itemBought.quantity +" restantes";
 			}
@@ -51,7 +51,7 @@ public class PowerUPsUI : MonoBehaviour {
 			}
 		}
 
-		if(item.typeID != 8) {
+		if(item.typeID != ItemType.ADS.GetHashCode()) {
 			value.text = StringUtil.ConvertToScore((int)item.value);
 		}
 		else {
@@ -65,8 +65,8 @@ public class PowerUPsUI : MonoBehaviour {
 
 		description.text = item.description;
 
-		// Types below 4 depend only on affordability; others are one-time and locked once owned.
-		if(item.typeID < 4) {
+		// Types below BALL depend only on affordability; others are one-time and locked once owned.
+		if(item.typeID < ItemType.BALL.GetHashCode()) {
 			buyBtn.interactable = (int)item.value <= PlayerManager.Instance.player.coins;
 		}
 		else {
