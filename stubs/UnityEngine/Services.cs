@@ -87,6 +87,8 @@ namespace UnityEngine
 
         public WWW(string url, WWWForm form = null)
         {
+            // Never null, as the engine's: a failed download still gives a texture.
+            texture = new Texture2D { name = url };
             try
             {
                 using var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
@@ -94,7 +96,6 @@ namespace UnityEngine
                 using HttpResponseMessage response = client.Send(request);
                 text = response.Content.ReadAsStringAsync().Result;
                 if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
-                else texture = new Texture2D { name = url };
             }
             catch (System.Threading.Tasks.TaskCanceledException) { error = "Request timed out"; }
             catch (Exception e) { error = e.Message; }
